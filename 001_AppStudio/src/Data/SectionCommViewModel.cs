@@ -1,0 +1,38 @@
+using System.Collections.Generic;
+using AppStudio.Data;
+using System.Windows;
+
+namespace AppStudio.Data
+{
+    public class SectionCommViewModel : ViewCommBase<ComSchema>
+    {
+        protected override string CacheKey
+        {
+            get { return ""; }
+        }
+
+        /// <summary>
+        /// Comments are read from a new CommentsSourse each time the data source is created.
+        /// </summary>
+        protected override IDataSource<ComSchema> CreateDataSource()
+        {
+            return new CommentsSourse();
+        }
+
+        /// <summary>
+        /// Go-to-source shows only in the Detail view, and refresh only in the List view.
+        /// </summary>
+        public override bool IsGoToSourceVisible
+        {
+            get { return base.ViewType == ViewCommTypes.Detail; }
+        }
+
+        public override bool IsRefreshVisible
+        {
+            get { return base.ViewType == ViewCommTypes.List; }
+        }
+        protected override void NavigateToSelectedItem()
+        {
+        }
+    }
+}

@@ -1,0 +1,51 @@
+using System;
+using System.IO.IsolatedStorage;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Ink;
+using System.Windows.Input;
+using System.Windows.Media.Animation;
+using Microsoft.Phone.Controls;
+using AppStudio.Services;
+using AppStudio.ViewModels;
+using AppStudio.Data;
+using AppStudio.Controls;
+using System.ComponentModel;
+
+
+namespace AppStudio
+{
+    public partial class Settings : PhoneApplicationPage
+    {
+        bool _isDeepLink = false;
+
+
+
+        public Settings()
+        {
+            InitializeComponent();
+        }
+
+        
+        /// <summary>
+        /// After a deep link, Back goes to MainPage once. The event is not cancelled.
+        /// </summary>
+        protected override void OnBackKeyPress(CancelEventArgs e)
+        {
+            if (_isDeepLink)
+            {
+                _isDeepLink = false;
+                NavigationServices.NavigateToPage("MainPage", "");
+            }
+        }
+        
+        /// <summary>
+        /// The tapped StackPanel's Tag names the settings page.
+        /// </summary>
+        private void GoToPage(object sender, System.Windows.Input.GestureEventArgs e)
+        {
+            String tag = ((StackPanel)(sender)).Tag.ToString();
+            NavigationServices.NavigateToSettingsPage(tag, "");
+        }
+    }
+}

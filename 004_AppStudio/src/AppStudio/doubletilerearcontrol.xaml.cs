@@ -1,0 +1,18 @@
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Media.Animation;
+
+namespace AppStudio
+{
+	public partial class doubleTileRearControl : UserControl
+	{
+
+
+		/// <summary>
+		/// Empty constructor; InitializeComponent is not called here.
+		/// </summary>
+		public doubleTileRearControl()
+		{
+		}
+	}
+}
