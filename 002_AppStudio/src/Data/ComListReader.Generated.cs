@@ -3,7 +3,6 @@ using System.Collections.ObjectModel;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.Windows;
-using Microsoft.Phone.Notification;
 
 
 namespace AppStudio.Data

@@ -11,6 +11,14 @@ namespace AppStudio.Data
     }
 
     /// <summary>
+    /// Parses a page of posts from a JSON string into bindable items.
+    /// </summary>
+    public abstract class BaseRssReader
+    {
+        public abstract ObservableCollection<RssSchema> LoadFeed(string json);
+    }
+
+    /// <summary>
     /// Parses an article's comments; the flag is passed through by the provider.
     /// </summary>
     abstract class BaseComReader
