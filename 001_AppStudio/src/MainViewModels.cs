@@ -5,7 +5,6 @@ namespace AppStudio
 
 		//Models
         private AppStudio.Data.Section1ViewModel _section1Model;
-        private AppStudio.Data.Section2ViewModel _section2Model;
         private AppStudio.Data.SectionMoreContent _sectionMoreContent;
 
         private ViewModelBase _selectedItem;
@@ -29,16 +28,11 @@ namespace AppStudio
         {
 		    get { return _section1Model ?? (_section1Model = new AppStudio.Data.Section1ViewModel()); } 
         }
-        public AppStudio.Data.Section2ViewModel Section2Model
-        {
-		    get { return _section2Model ?? (_section2Model = new AppStudio.Data.Section2ViewModel()); } 
-        }
 
 
         public void SetViewType(ViewTypes viewType)
         {
             Section1Model.ViewType = viewType;
-            Section2Model.ViewType = viewType;
         }
 
         public ViewModelBase SelectedItem
@@ -111,9 +105,9 @@ OnPropertyChanged("IsAboutVisible");
 
         public async System.Threading.Tasks.Task LoadData(bool isNetworkAvailable)
         {
-            // Both sections load concurrently. The task ends when both have finished.
+            // The news section is the one section that loads; the menu beside it is built in the page.
             await System.Threading.Tasks.Task.WhenAll(
-                Section1Model.LoadItems(isNetworkAvailable), Section2Model.LoadItems(isNetworkAvailable));
+                Section1Model.LoadItems(isNetworkAvailable));
         }
 
         public async System.Threading.Tasks.Task LoadMore(bool isNetworkAvailable)
@@ -125,7 +119,7 @@ OnPropertyChanged("IsAboutVisible");
 public System.Windows.Input.ICommand AboutCommand
 {
 // Each read returns a new command instance.
-get { return new DelegateCommand(() => { AppStudio.Services.NavigationServices.NavigateToPage("AboutThisAppPage", ""); }); }
+get { return new DelegateCommand(() => { AppStudio.Services.NavigationServices.NavigateToSettingsPage("AboutPage", ""); }); }
 }
 
 

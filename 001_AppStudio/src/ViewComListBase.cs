@@ -12,7 +12,7 @@ namespace AppStudio
     /// Screen model for a list of comments. It tracks where the current list came from, so loading
     /// calls know whether fresh data is still needed.
     /// </summary>
-    public abstract class ViewComListBase<T> : ViewComListBase
+    public abstract class ViewComListBase<T> : ViewModelBase
         where T : BindableSchemaBase
     {
         protected T _navigationItem = default(T);

@@ -30,3 +30,55 @@ namespace System.Windows.Media
         public Color Color { get; set; }
     }
 }
+
+namespace System.Windows.Media
+{
+    public abstract class ImageSource { }
+
+    public class Transform { }
+}
+
+namespace System.Windows.Media.Imaging
+{
+    public abstract class BitmapSource : ImageSource
+    {
+        public int PixelWidth { get; protected set; }
+        public int PixelHeight { get; protected set; }
+    }
+
+    /// <summary>An image by address; a set stream is read in (nothing is decoded).</summary>
+    public class BitmapImage : BitmapSource
+    {
+        public BitmapImage() { }
+
+        public BitmapImage(Uri uriSource) { UriSource = uriSource; }
+
+        public Uri UriSource { get; set; }
+
+        internal byte[] Data { get; private set; }
+
+        public void SetSource(IO.Stream streamSource)
+        {
+            var copy = new IO.MemoryStream();
+            streamSource.CopyTo(copy);
+            Data = copy.ToArray();
+        }
+    }
+
+    /// <summary>A bitmap of pixels (ARGB ints); Render draws nothing, since a renderer is not rebuilt.</summary>
+    public class WriteableBitmap : BitmapSource
+    {
+        public WriteableBitmap(int pixelWidth, int pixelHeight)
+        {
+            PixelWidth = pixelWidth;
+            PixelHeight = pixelHeight;
+            Pixels = new int[pixelWidth * pixelHeight];
+        }
+
+        public int[] Pixels { get; private set; }
+
+        public void Render(UIElement element, Transform transform) { }
+
+        public void Invalidate() { }
+    }
+}

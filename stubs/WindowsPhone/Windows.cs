@@ -1,6 +1,6 @@
 // Stand-in for Silverlight's System.Windows basics on the phone: Application (its resources hold the
 // phone's theme brush PhoneAccentBrush), Visibility, Thickness and MessageBox, which records what it shows
-// and answers what the host set (OK unless a host or test sets another answer).
+// (WindowsPhone.Recorded) and answers what the host set (OK unless a host or test sets another answer).
 using System.Collections.Generic;
 using System.Windows.Media;
 
@@ -23,7 +23,15 @@ namespace System.Windows
         public double Bottom { get; set; }
     }
 
-    public class ResourceDictionary : Dictionary<object, object> { }
+    /// <summary>Resources by key; a missing key reads as null, as in Silverlight.</summary>
+    public class ResourceDictionary : Dictionary<object, object>
+    {
+        public new object this[object key]
+        {
+            get { object value; return TryGetValue(key, out value) ? value : null; }
+            set { base[key] = value; }
+        }
+    }
 
     public partial class Application
     {
@@ -44,9 +52,6 @@ namespace System.Windows
 
     public static class MessageBox
     {
-        /// <summary>The texts shown, in order.</summary>
-        public static readonly List<string> Shown = new List<string>();
-
         /// <summary>The user's answer to every box shown from now on.</summary>
         public static MessageBoxResult Answer = MessageBoxResult.OK;
 
@@ -57,8 +62,7 @@ namespace System.Windows
 
         public static MessageBoxResult Show(string text, string caption, MessageBoxButton button)
         {
-            lock (Shown) { Shown.Add(text); }
-            Console.WriteLine("[MessageBox] " + caption + " " + text);
+            WindowsPhone.Recorded.Add("MessageBox", text);
             return button == MessageBoxButton.OK ? MessageBoxResult.OK : Answer;
         }
     }

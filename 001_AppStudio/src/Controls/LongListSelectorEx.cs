@@ -1,7 +1,6 @@
 using Microsoft.Phone.Controls;
 using System.Windows;
 using System.Windows.Controls;
-using Microsoft.Phone.Controls.Primitives;
 
 namespace AppStudio.Controls
 {

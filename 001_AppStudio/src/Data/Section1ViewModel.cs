@@ -25,7 +25,7 @@ namespace AppStudio.Data
 
         public override void GoToSource()
         {
-            GoToSource("{FeedUrl}");
+            GoToSource("{PermaLink}");
         }
 
         public override void PinToStart()

@@ -12,9 +12,6 @@ using AppStudio.Services;
 using Microsoft.Phone.Controls;
 using Microsoft.Phone.Shell;
 using System.ComponentModel;
-using System.Windows.Resources;
-using Microsoft.Xna.Framework.Media;
-using Microsoft.Xna.Framework.GamerServices;
 using AppStudio.Views;
 
 
@@ -64,6 +61,7 @@ namespace AppStudio
             this.ApplicationBar.Buttons.Clear();
             this.ApplicationBar.Buttons.Add(refreshAppButton);
             refreshAppButton.Click += new EventHandler(button1_Click);
+            this.ApplicationBar.Buttons.Add(pinToStartButton);
             pinToStartButton.Click += new EventHandler(button2_Click);
         }
 

@@ -1,0 +1,76 @@
+using System.IO.IsolatedStorage;
+using System.Windows;
+using Microsoft.Phone.Controls;
+using WindowsPhone;
+using Xunit;
+
+namespace AppStudio.Tests
+{
+    /// <summary>The phone's part for the tests, as stubs/PhoneHost does it: one App on the UI thread, its frame.</summary>
+    public static class Phone
+    {
+        private static PhoneApplicationFrame _frame;
+
+        public static PhoneApplicationFrame Frame
+        {
+            get
+            {
+                lock (typeof(Phone))
+                {
+                    if (_frame == null)
+                    {
+                        IsolatedStorageFile.GetUserStoreForApplication().CreateDirectory("Shared/ShellContent");
+                        _frame = UI(() => { new App(); return App.RootFrame; });
+                    }
+                    return _frame;
+                }
+            }
+        }
+
+        public static IsolatedStorageSettings Settings { get { return IsolatedStorageSettings.ApplicationSettings; } }
+
+        /// <summary>Runs on the UI thread and returns the result.</summary>
+        public static T UI<T>(Func<T> function)
+        {
+            return Deployment.Current.Dispatcher.Invoke(function);
+        }
+
+        public static void UI(Action action)
+        {
+            UI(() => { action(); return 0; });
+        }
+
+        /// <summary>Navigates the frame and waits for the new page.</summary>
+        public static T Open<T>(string uri) where T : PhoneApplicationPage
+        {
+            var frame = Frame;
+            var old = UI(() => frame.Content);
+            UI(() => frame.Navigate(new Uri(uri, UriKind.Relative)));
+            return WaitFor(() => frame.Content != old ? frame.Content as T : null);
+        }
+
+        /// <summary>Waits until the page shows what is asked for (checked on the UI thread).</summary>
+        public static T WaitFor<T>(Func<T> found) where T : class
+        {
+            for (var tries = 0; tries < 200; tries++)
+            {
+                var result = UI(found);
+                if (result != null) return result;
+                Thread.Sleep(50);
+            }
+            Assert.Fail("Waited in vain; the UI thread's errors: " + string.Join("; ", Deployment.Current.Dispatcher.Errors));
+            return null;
+        }
+
+        public static void WaitFor(Func<bool> condition)
+        {
+            WaitFor(() => condition() ? "" : null);
+        }
+
+        /// <summary>Whether the phone recorded the line since the test began (see Recorded).</summary>
+        public static bool Shown(string line)
+        {
+            lock (Recorded.Log) { return Recorded.Log.Contains(line); }
+        }
+    }
+}
