@@ -36,6 +36,14 @@ namespace AppStudio
         }
 
         /// <summary>
+        /// A helper for comments that knows the reader's saved sign-in.
+        /// </summary>
+        public static CommHelper getCommentHelper()
+        {
+            return new CommHelper();
+        }
+
+        /// <summary>
         /// Redraws the primary tile without a count from the first five headlines and the image, when
         /// the live tile is on or force is set.
         /// </summary>

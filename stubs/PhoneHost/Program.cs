@@ -56,7 +56,7 @@ void WaitUntilQuiet()
 
 static void Print(FrameworkElement element, string indent)
 {
-    if (element.Visibility == Visibility.Collapsed) return;
+    if (element.Visibility == Visibility.Collapsed || element is System.Windows.Controls.Primitives.Popup { IsOpen: false }) return;
     var text = element is TextBlock block ? block.Text ?? string.Concat(block.Inlines.OfType<System.Windows.Documents.Run>().Select(r => r.Text))
         : element is ContentControl control && control.Content is string content ? content
         : element is TextBox box ? box.Text : null;

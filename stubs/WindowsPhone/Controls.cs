@@ -61,6 +61,9 @@ namespace System.Windows.Controls
         public event RoutedEventHandler GotFocus;
         public event RoutedEventHandler LostFocus;
 
+        /// <summary>The page is left: nothing on it keeps the focus.</summary>
+        internal static void ClearFocus() { _focused = null; }
+
         /// <summary>Moves the focus here: the focused control loses it, this one gets it.</summary>
         public bool Focus()
         {

@@ -177,6 +177,7 @@ namespace Microsoft.Phone.Controls
             var old = Content as PhoneApplicationPage;
             if (old != null) old.NavigatedFrom(new NavigationEventArgs(page, source, mode));
             page.NavigationService = _service;
+            Control.ClearFocus();
             Content = page;
             _currentSource = source;
             page.NavigatedTo(new NavigationEventArgs(page, source, mode));
@@ -223,7 +224,7 @@ namespace Microsoft.Phone.Controls
 
         public override IEnumerable<FrameworkElement> LogicalChildren
         {
-            get { return base.LogicalChildren.Concat(new[] { _header }.OfType<FrameworkElement>()); }
+            get { return new[] { _header }.OfType<FrameworkElement>().Concat(base.LogicalChildren); }
         }
     }
 

@@ -9,8 +9,10 @@ namespace AppStudio.Tests
     /// <summary>The news feed, through the App, the frame and MainPage against the site (J1, J2, J3, J18, J19).</summary>
     public class MainPageTests
     {
-        private static MainPage OpenFeed()
+        /// <summary>Opens the feed as a fresh start does: a deep link to one post leaves its address behind.</summary>
+        internal static MainPage OpenFeed()
         {
+            DataSource1DataSource._url = "http://news.example/client/get_all.php";
             var page = Phone.Open<MainPage>("/Views/MainPage.xaml");
             Phone.WaitFor(() => page.MainPostsList.ItemsSource != null && page.MainPostsList.ItemsSource.Count == 20
                                 && ((RssSchema)page.MainPostsList.ItemsSource[0]).PId == "1025");
@@ -26,8 +28,7 @@ namespace AppStudio.Tests
             OpenFeed();
 
             Phone.WaitFor(() => Phone.Settings.Contains("LastPid") && (string)Phone.Settings["LastPid"] == "1025");
-            var tile = Phone.WaitFor(() => ShellTile.ActiveTiles.First().Data as FlipTileData);
-            Phone.WaitFor(() => tile.BackTitle == "Phone-Club");
+            var tile = Phone.WaitFor(() => ShellTile.ActiveTiles.First().Data is FlipTileData t && t.BackTitle == "Phone-Club" ? t : null);
             Assert.Equal("/Assets/Tiles/IconImage.png", tile.BackgroundImage.OriginalString);
         }
 

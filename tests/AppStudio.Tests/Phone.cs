@@ -62,6 +62,15 @@ namespace AppStudio.Tests
             return null;
         }
 
+        /// <summary>Waits until the UI thread has had nothing left to do for a while.</summary>
+        public static void Settle()
+        {
+            for (var quiet = 0; quiet < 4; quiet = Deployment.Current.Dispatcher.IsIdle ? quiet + 1 : 0)
+            {
+                Thread.Sleep(50);
+            }
+        }
+
         public static void WaitFor(Func<bool> condition)
         {
             WaitFor(() => condition() ? "" : null);
@@ -71,6 +80,27 @@ namespace AppStudio.Tests
         public static bool Shown(string line)
         {
             lock (Recorded.Log) { return Recorded.Log.Contains(line); }
+        }
+    }
+}
+
+namespace AppStudio.Tests
+{
+    public static class Tree
+    {
+        /// <summary>The elements of the tree under root, root first.</summary>
+        public static IEnumerable<System.Windows.FrameworkElement> All(System.Windows.FrameworkElement root)
+        {
+            yield return root;
+            foreach (var child in root.LogicalChildren)
+            {
+                foreach (var inner in All(child)) yield return inner;
+            }
+        }
+
+        public static T First<T>(System.Windows.FrameworkElement root, Func<T, bool> match = null) where T : System.Windows.FrameworkElement
+        {
+            return All(root).OfType<T>().First(e => match == null || match(e));
         }
     }
 }

@@ -4,7 +4,7 @@ using System.Windows;
 
 namespace AppStudio.Data
 {
-    public class SectionCommViewModel : ViewCommBase<ComSchema>
+    public class SectionCommViewModel : ViewComListBase<ComSchema>
     {
         protected override string CacheKey
         {
@@ -24,12 +24,12 @@ namespace AppStudio.Data
         /// </summary>
         public override bool IsGoToSourceVisible
         {
-            get { return base.ViewType == ViewCommTypes.Detail; }
+            get { return base.ViewType == ViewTypes.Detail; }
         }
 
         public override bool IsRefreshVisible
         {
-            get { return base.ViewType == ViewCommTypes.List; }
+            get { return base.ViewType == ViewTypes.List; }
         }
         protected override void NavigateToSelectedItem()
         {

@@ -3,16 +3,15 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Linq;
+using System.Net;
 using System.Net.NetworkInformation;
 using System.Runtime.Serialization.Json;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Documents;
-using System.Windows.Ink;
 using System.Windows.Input;
 using System.Windows.Media;
-using System.Windows.Media.Animation;
 using System.Windows.Media.Imaging;
 using System.Windows.Navigation;
 using AppStudio.Controls;
@@ -183,7 +182,7 @@ namespace AppStudio
             {
                 PostModels.SetPostViewType(ViewTypes.Detail);
             }
-            PostModels.SetCommViewType(ViewCommTypes.List);
+            PostModels.SetCommViewType(ViewTypes.List);
 
             DataContext = PostModels;
             // A deep link from a comment notification carries the post id directly; otherwise the
@@ -233,8 +232,9 @@ namespace AppStudio
             GetAppLink(PostModels.PostModel.SelectedItem.Content);
             if (PostModels.CommModel.Comments != null)
             {
+                // The store links are searched on the dispatcher; the UI is set after that search.
                 SetCon();
-                SetUI();
+                loadPage();
             }
 
             base.OnNavigatedTo(e);

@@ -8,7 +8,6 @@ using AppStudio.Resources;
 using Microsoft.Phone.Tasks;
 using System.Collections.ObjectModel;
 
-using Microsoft.Xna.Framework.Media;
 namespace AppStudio
 {
     public partial class MarketLinks :PhoneApplicationPage
