@@ -69,11 +69,11 @@ static void Print(FrameworkElement element, string indent)
     foreach (var child in element.LogicalChildren) Print(child, indent + "  ");
 }
 
-// An item as a list shows it: its title, else its author and text.
+// An item as a list shows it: its title (else author or post title), then its text.
 static string Describe(object item)
 {
     if (item is not BindableSchemaBase schema) return item.ToString();
-    if (!string.IsNullOrEmpty(schema.DefaultTitle)) return schema.DefaultTitle;
-    var title = new[] { "cauthor", "posttitle" }.Select(schema.GetValue).FirstOrDefault(v => !string.IsNullOrEmpty(v));
-    return title + ": " + schema.GetValue("ccontent");
+    var title = new[] { schema.DefaultTitle, schema.GetValue("cauthor"), schema.GetValue("posttitle") }.FirstOrDefault(v => !string.IsNullOrEmpty(v));
+    var text = new[] { schema.DefaultSummary, schema.GetValue("ccontent") }.FirstOrDefault(v => !string.IsNullOrEmpty(v));
+    return text == null ? title : title + ": " + text;
 }

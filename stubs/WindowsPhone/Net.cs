@@ -1,5 +1,6 @@
-// Stand-in for the outside networking helpers the phone app used: SharpGIS.GZipWebClient (a WebClient that
-// asks for gzip and decompresses it) and Silverlight's System.Net.HttpUtility (hands on to WebUtility).
+// Stand-in for the networking the phone app used: the phone's NetworkInterface (hands on to .NET's), and the
+// outside helpers SharpGIS.GZipWebClient (a WebClient that asks for gzip and decompresses it) and
+// Silverlight's System.Net.HttpUtility (hands on to WebUtility).
 using System;
 using System.Net;
 
@@ -28,5 +29,17 @@ namespace System.Net
         public static string UrlDecode(string value) { return WebUtility.UrlDecode(value); }
 
         public static string HtmlDecode(string value) { return WebUtility.HtmlDecode(value); }
+    }
+}
+
+namespace Microsoft.Phone.Net.NetworkInformation
+{
+    /// <summary>The phone's network state: hands on to .NET's.</summary>
+    public static class NetworkInterface
+    {
+        public static bool GetIsNetworkAvailable()
+        {
+            return System.Net.NetworkInformation.NetworkInterface.GetIsNetworkAvailable();
+        }
     }
 }

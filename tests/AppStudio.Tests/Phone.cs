@@ -17,14 +17,17 @@ namespace AppStudio.Tests
             {
                 lock (typeof(Phone))
                 {
-                    if (_frame == null)
-                    {
-                        IsolatedStorageFile.GetUserStoreForApplication().CreateDirectory("Shared/ShellContent");
-                        _frame = UI(() => { new App(); return App.RootFrame; });
-                    }
+                    if (_frame == null) Start();
                     return _frame;
                 }
             }
+        }
+
+        /// <summary>Starts the app anew, as the phone does from a tile or a toast: a new App, an empty frame.</summary>
+        public static void Start()
+        {
+            IsolatedStorageFile.GetUserStoreForApplication().CreateDirectory("Shared/ShellContent");
+            _frame = UI(() => { new App(); return App.RootFrame; });
         }
 
         public static IsolatedStorageSettings Settings { get { return IsolatedStorageSettings.ApplicationSettings; } }

@@ -14,6 +14,7 @@ namespace AppStudio.Tests
         {
             var page = Phone.Open<Section1Detail>("/Views/Section1Detail.xaml?PostID=" + pid + (comId == null ? "" : "&ComID=" + comId));
             Phone.WaitFor(() => Section1Detail.PostModels.PostModel.SelectedItem != null && page.CommentList.ItemsSource != null);
+            Phone.Settle();
             return page;
         }
 
@@ -51,6 +52,7 @@ namespace AppStudio.Tests
 
             var page = Phone.WaitFor(() => Phone.Frame.Content as Section1Detail);
             Phone.WaitFor(() => page.CommentList.ItemsSource != null && page.AppButton.Visibility == Visibility.Visible);
+            Phone.Settle();
             Assert.Equal("1025", Section1Detail.PostModels.PostModel.SelectedItem.PId);
             Assert.Equal(new[] { "5001", "5002", "5003", "5005", "5004" }, CommentIds(page));
 

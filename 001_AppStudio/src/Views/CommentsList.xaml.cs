@@ -10,7 +10,6 @@ using Microsoft.Phone.Tasks;
 using System.Windows.Threading;
 using AppStudio.Controls;
 using AppStudio.Services;
-using AppStudio.ViewModels;
 using AppStudio.Data;
 using PocketWP;
 using System.Windows.Input;
@@ -18,7 +17,6 @@ using Microsoft.Phone.Scheduler;
 using System.ComponentModel;
 using Microsoft.Phone.Net.NetworkInformation;
 using System.Threading.Tasks;
-using Microsoft.Phone.UserData;
 
 namespace AppStudio
 {
@@ -47,7 +45,10 @@ namespace AppStudio
         /// </summary>
         protected override async void OnNavigatedTo(NavigationEventArgs e)
         {
-            ClistModels.SetComListViewType(ViewComListTypes.List);
+            // Opened with nothing to go back to (a deep link): back goes to the main page.
+            if (e.NavigationMode == NavigationMode.New)
+                _isDeepLink = !NavigationService.CanGoBack;
+            ClistModels.SetComListViewType(ViewTypes.List);
             this.DataContext = ClistModels;
             if (NetworkInterface.GetIsNetworkAvailable())
             {

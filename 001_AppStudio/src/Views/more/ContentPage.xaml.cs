@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using System.Windows.Navigation;
 using Microsoft.Phone.Controls;
 using AppStudio.Services;
-using AppStudio.ViewModels;
 using AppStudio.Data;
 
 namespace AppStudio
