@@ -3,6 +3,7 @@
 // CONNECT and is answered over TLS with certificates signed by a CA made at start. Its data is data.json;
 // what is posted is kept in memory while it runs.
 // Usage: NewsServer DIR   writes DIR/cert.pem (the CA), then DIR/port (the port it listens on).
+// NEWS_SERVER_POSTS=N publishes only the N oldest posts of data.json.
 using System.Net;
 using System.Net.Security;
 using System.Net.Sockets;

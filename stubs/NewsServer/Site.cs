@@ -18,6 +18,8 @@ namespace NewsServer
             var data = JsonNode.Parse(json);
             List<JsonObject> Read(string name) => data[name].AsArray().Select(n => n.AsObject()).ToList();
             posts = Read("posts");
+            // NEWS_SERVER_POSTS=N publishes only the N oldest posts: the rest are "new" to a later run.
+            if (int.TryParse(Environment.GetEnvironmentVariable("NEWS_SERVER_POSTS"), out var published)) posts = posts.Take(published).ToList();
             comments = Read("comments");
             users = Read("users");
             apps = Read("apps");

@@ -1,8 +1,13 @@
 // The start: does the phone's part and no more. It reads the app's WMAppManifest.xml, creates the app's
-// Application on the UI thread, navigates to the DefaultTask page (or to the page URI given, as a toast or
-// a tile does), lets the page load, prints what it shows (its texts and each list's items) and what the
-// phone recorded, saves the settings as the phone does when an app closes, and ends.
-//   PhoneHost [PAGE-URI]
+// Application on the UI thread, navigates to the DefaultTask page (or to the page URIs given, in turn, as a
+// toast, a tile or the user does), lets each page load, prints what the last one shows (its texts and each
+// list's items) and what the phone recorded, saves the settings as the phone does when an app closes, and
+// ends.
+// With --agent it does the phone's part of a scheduled run instead: it creates the agent that the manifest's
+// ExtendedTask names, invokes it with the "MainTile" periodic task, waits for NotifyComplete (25 seconds at
+// most, as the phone), prints the toasts shown and the primary tile, and saves the settings.
+// --tap NAME among the page URIs is the user's tap on the shown page's element of that name.
+//   PhoneHost [PAGE-URI | --tap NAME]... | --agent
 using System.IO.IsolatedStorage;
 using System.Reflection;
 using System.Windows;
@@ -18,15 +23,45 @@ using (var stream = app.GetManifestResourceStream("Properties/WMAppManifest.xml"
 IsolatedStorageFile.GetUserStoreForApplication().CreateDirectory("Shared/ShellContent");
 var dispatcher = Deployment.Current.Dispatcher;
 
-var pageUri = args.Length > 0 ? args[0] : "/" + (string)manifest.Descendants("DefaultTask").First().Attribute("NavigationPage");
-var frame = dispatcher.Invoke(() =>
+if (args.Length > 0 && args[0] == "--agent")
 {
-    var application = (Application)Activator.CreateInstance(app.GetTypes().First(t => t.IsSubclassOf(typeof(Application))));
-    var rootFrame = (PhoneApplicationFrame)application.RootVisual;
-    rootFrame.Navigate(new Uri(pageUri, UriKind.Relative));
-    return rootFrame;
-});
-WaitUntilQuiet();
+    var agentInfo = manifest.Descendants("BackgroundServiceAgent").First();
+    var agentType = Assembly.Load((string)agentInfo.Attribute("Source")).GetType((string)agentInfo.Attribute("Type"));
+    var agent = (Microsoft.Phone.Scheduler.ScheduledTaskAgent)Activator.CreateInstance(agentType);
+    var completed = agent.Run(new Microsoft.Phone.Scheduler.PeriodicTask("MainTile") { Description = "MainTile" }, TimeSpan.FromSeconds(25));
+    WaitUntilQuiet();
+    Console.WriteLine("agent " + (completed ? "completed" : "did not complete"));
+    dispatcher.Invoke(() =>
+    {
+        PrintTile();
+        IsolatedStorageSettings.ApplicationSettings.Save();
+        return 0;
+    });
+    return completed && dispatcher.Errors.Count == 0 ? 0 : 1;
+}
+
+var frame = dispatcher.Invoke(() => (PhoneApplicationFrame)((Application)Activator.CreateInstance(app.GetTypes().First(t => t.IsSubclassOf(typeof(Application))))).RootVisual);
+var steps = args.Length > 0 ? args : new[] { "/" + (string)manifest.Descendants("DefaultTask").First().Attribute("NavigationPage") };
+for (var i = 0; i < steps.Length; i++)
+{
+    var step = steps[i];
+    var name = step == "--tap" ? steps[++i] : null;
+    dispatcher.Invoke(() =>
+    {
+        if (name == null)
+        {
+            frame.Navigate(new Uri(step, UriKind.Relative));
+            return 0;
+        }
+        var element = ((FrameworkElement)frame.Content).FindName(name);
+        Console.WriteLine("tap " + name);
+        if (element is ToggleSwitch toggle) toggle.RaiseClick();
+        else if (element is Button button) button.RaiseClick();
+        else ((UIElement)element).RaiseTap();
+        return 0;
+    });
+    WaitUntilQuiet();
+}
 dispatcher.Invoke(() =>
 {
     Console.WriteLine("== " + frame.CurrentSource);
@@ -36,12 +71,17 @@ dispatcher.Invoke(() =>
     {
         Console.WriteLine("app bar: " + string.Join(", ", bar.Buttons.Cast<ApplicationBarMenuItem>().Concat(bar.MenuItems.Cast<ApplicationBarMenuItem>()).Select(b => b.Text)));
     }
-    var tile = ShellTile.ActiveTiles.First().Data as FlipTileData;
-    if (tile != null) Console.WriteLine("primary tile: back title '" + tile.BackTitle + "', image " + tile.BackgroundImage + ", count " + tile.Count);
+    PrintTile();
     IsolatedStorageSettings.ApplicationSettings.Save();
     return 0;
 });
 return dispatcher.Errors.Count == 0 ? 0 : 1;
+
+static void PrintTile()
+{
+    var tile = ShellTile.ActiveTiles.First().Data as FlipTileData;
+    if (tile != null) Console.WriteLine("primary tile: back title '" + tile.BackTitle + "', image " + tile.BackgroundImage + ", wide back " + tile.WideBackBackgroundImage + ", count " + tile.Count);
+}
 
 // Waits until the UI thread has had nothing to do for a while: the page has loaded what it loads.
 void WaitUntilQuiet()

@@ -56,7 +56,7 @@ namespace AppStudio.Tests
         public void EachSettingsEntryOpensItsPage()
         {
             var settings = Phone.Open<Settings>("/Views/Settings.xaml");
-            foreach (var (tag, type) in new[] { ("ContentPage", typeof(ContentPage)), ("AboutPage", typeof(AboutPage)) })
+            foreach (var (tag, type) in new[] { ("ContentPage", typeof(ContentPage)), ("TilesPage", typeof(TilesPage)), ("AboutPage", typeof(AboutPage)) })
             {
                 Phone.UI(() => Tree.First<StackPanel>(settings, p => (string)p.Tag == tag).RaiseTap());
                 Phone.WaitFor(() => type.IsInstanceOfType(Phone.Frame.Content));

@@ -7,7 +7,6 @@ using Microsoft.Phone.Scheduler;
 using System.Threading.Tasks;
 using AppStudio;
 using Microsoft.Phone.Shell;
-using Microsoft.Phone.Notification;
 using System.Diagnostics;
 using System.IO.IsolatedStorage;
 using System.IO;
@@ -219,11 +218,15 @@ public class ScheduledAgent : Microsoft.Phone.Scheduler.ScheduledTaskAgent
 						}
 					}
 					else
+					{
+						// No toast is shown, so the new articles' slots are released here.
+						NotHelper.count -= allItems.Count;
 						if (NotHelper.deduct())
 						{
 							AppLogs.WriteInfo("ToastItems", "No Toast");
 							this.NotifyComplete();
 						}
+					}
 				}
 				else
 				{

@@ -8,8 +8,6 @@ using Microsoft.Phone.Controls;
 using Microsoft.Phone.Scheduler;
 
 
-using System.Windows.Media.Animation;
-
 namespace AppStudio
 {
     public partial class TilesPage : PhoneApplicationPage
@@ -118,6 +116,7 @@ namespace AppStudio
                 switchPush.IsChecked = true;
             }
 
+            displayTileInfo();
         }
 
         // Обработка состояний разных элементов
