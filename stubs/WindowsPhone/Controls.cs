@@ -9,26 +9,14 @@ using System.Windows.Media;
 
 namespace System.Windows.Controls
 {
-    public class UIElementCollection : Collection<UIElement>
+    /// <summary>Children or items of an element: what is added gets the element as its parent.</summary>
+    public class ChildCollection<T> : Collection<T>
     {
         private readonly FrameworkElement _owner;
 
-        internal UIElementCollection(FrameworkElement owner) { _owner = owner; }
+        internal ChildCollection(FrameworkElement owner) { _owner = owner; }
 
-        protected override void InsertItem(int index, UIElement item)
-        {
-            base.InsertItem(index, item);
-            _owner.Adopt(item);
-        }
-    }
-
-    public class ItemCollection : Collection<object>
-    {
-        private readonly FrameworkElement _owner;
-
-        internal ItemCollection(FrameworkElement owner) { _owner = owner; }
-
-        protected override void InsertItem(int index, object item)
+        protected override void InsertItem(int index, T item)
         {
             base.InsertItem(index, item);
             _owner.Adopt(item);
@@ -144,9 +132,9 @@ namespace System.Windows.Controls
 
     public class Panel : FrameworkElement
     {
-        public Panel() { Children = new UIElementCollection(this); }
+        public Panel() { Children = new ChildCollection<UIElement>(this); }
 
-        public UIElementCollection Children { get; private set; }
+        public ChildCollection<UIElement> Children { get; private set; }
 
         public override IEnumerable<FrameworkElement> LogicalChildren
         {
@@ -168,9 +156,9 @@ namespace System.Windows.Controls
 
     public class ItemsControl : Control
     {
-        public ItemsControl() { Items = new ItemCollection(this); }
+        public ItemsControl() { Items = new ChildCollection<object>(this); }
 
-        public ItemCollection Items { get; private set; }
+        public ChildCollection<object> Items { get; private set; }
         public IEnumerable ItemsSource { get; set; }
         public DataTemplate ItemTemplate { get; set; }
 
@@ -189,24 +177,7 @@ namespace System.Windows.Controls
         }
     }
 
-    public class ListBox : ItemsControl
-    {
-        private object _selectedItem;
-
-        public event SelectionChangedEventHandler SelectionChanged;
-
-        public object SelectedItem
-        {
-            get { return _selectedItem; }
-            set
-            {
-                if (Equals(_selectedItem, value)) return;
-                var old = _selectedItem;
-                _selectedItem = value;
-                if (SelectionChanged != null) SelectionChanged(this, new SelectionChangedEventArgs(new[] { old }, new[] { value }));
-            }
-        }
-    }
+    public class ListBox : ItemsControl { }
 }
 
 namespace System.Windows.Controls.Primitives

@@ -35,11 +35,6 @@ namespace System.Windows.Threading
             _queue.Add(a);
         }
 
-        public void BeginInvoke(Delegate d, params object[] args)
-        {
-            BeginInvoke(() => d.DynamicInvoke(args));
-        }
-
         /// <summary>For the host: runs the function on the UI thread and waits for its result.</summary>
         public T Invoke<T>(Func<T> function)
         {
@@ -69,9 +64,8 @@ namespace System.Windows.Threading
                 }
                 catch (Exception e)
                 {
-                    var inner = e is Reflection.TargetInvocationException ? e.InnerException : e;
-                    lock (Errors) { Errors.Add(inner); }
-                    Console.Error.WriteLine("Unhandled exception on the UI thread: " + inner);
+                    lock (Errors) { Errors.Add(e); }
+                    Console.Error.WriteLine("Unhandled exception on the UI thread: " + e);
                 }
                 LastActivity = DateTime.UtcNow;
                 Interlocked.Decrement(ref _busy);

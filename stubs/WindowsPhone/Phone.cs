@@ -89,7 +89,6 @@ namespace Microsoft.Phone.Controls
 
         public PhoneApplicationFrame() { _service = new NavigationService(this); }
 
-        public IEnumerable<JournalEntry> BackStack { get { return Enumerable.Reverse(_backStack).ToList(); } }
         public bool CanGoBack { get { return _backStack.Count > 0; } }
         public Uri CurrentSource { get { return _currentSource; } }
 
@@ -310,8 +309,6 @@ namespace Microsoft.Phone.Controls
 
     public class MenuItem : ContentControl
     {
-        public object Header { get; set; }
-
         public event RoutedEventHandler Click;
 
         /// <summary>The user taps the menu item.</summary>

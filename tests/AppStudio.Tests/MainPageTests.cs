@@ -33,6 +33,17 @@ namespace AppStudio.Tests
         }
 
         [Fact]
+        public async Task WithoutNetworkTheFeedComesFromTheCache()
+        {
+            AppCache.AddItems("maincache", new[] { new RssSchema { Id = "9", PId = "9", Title = "Из кэша" } });
+            var model = new Section1ViewModel();
+
+            await model.LoadItems(false);
+
+            Assert.Equal("Из кэша", Assert.Single(model.Items).Title);
+        }
+
+        [Fact]
         public void ScrollingToTheLastPostAppendsTheNextPostsUntilTheFeedEnds()
         {
             var page = OpenFeed();
