@@ -89,9 +89,9 @@ namespace System.Windows.Controls
     public class ScrollViewer : ContentControl
     {
         public double ScrollableHeight { get; set; }
-        public double VerticalOffset { get; private set; }
 
-        public void ScrollToVerticalOffset(double offset) { VerticalOffset = offset; }
+        /// <summary>Nothing is laid out, so there is nothing to scroll.</summary>
+        public void ScrollToVerticalOffset(double offset) { }
     }
 
     public class Button : ContentControl
