@@ -41,11 +41,11 @@ namespace AppStudio
         }
 
         /// <summary>
-        /// Loads the one post its data source points at, then its comments.
+        /// Loads the one post its data source points at, from there alone and not cached, then its comments.
         /// </summary>
         public async Task LoadOnePost(bool isNetworkAvailable)
         {
-            await PostModel.LoadItems(isNetworkAvailable);
+            await PostModel.LoadMore(isNetworkAvailable);
             await CommModel.LoadItems(isNetworkAvailable);
         }
     }

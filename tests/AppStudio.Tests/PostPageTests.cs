@@ -94,6 +94,21 @@ namespace AppStudio.Tests
         }
 
         [Fact]
+        public void APostOpenedByItsIdLeavesTheCachedFeedForAToast()
+        {
+            // Without a cached feed, the main page shows the feed only once it has cached it.
+            Phone.UI(() => System.IO.IsolatedStorage.IsolatedStorageFile.GetUserStoreForApplication().DeleteFile("maincache"));
+            MainPageTests.OpenFeed();
+            OpenPost("1010");
+            Assert.Equal("1010", Section1Detail.PostModels.PostModel.SelectedItem.PId);
+
+            var page = Phone.Open<Section1Detail>("/Views/Section1Detail.xaml?ItemId=1024");
+
+            Phone.WaitFor(() => page.CommentList.ItemsSource != null && page.CommentList.ItemsSource.Count == 3);
+            Assert.Equal("1024", Section1Detail.PostModels.PostModel.SelectedItem.PId);
+        }
+
+        [Fact]
         public void ReplySetsThePromptAndTappingItCancels()
         {
             var page = OpenPost("1025");
