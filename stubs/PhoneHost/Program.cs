@@ -3,9 +3,10 @@
 // toast, a tile or the user does), lets each page load, prints what the last one shows (its texts and each
 // list's items) and what the phone recorded, saves the settings as the phone does when an app closes, and
 // ends.
-// With --agent it does the phone's part of a scheduled run instead: it creates the agent that the manifest's
-// ExtendedTask names, invokes it with the "MainTile" periodic task, waits for NotifyComplete (25 seconds at
-// most, as the phone), prints the toasts shown and the primary tile, and saves the settings.
+// With --agent it does the phone's part of a scheduled run instead: when the app has scheduled its "MainTile"
+// periodic task, it creates the agent that the manifest's ExtendedTask names, invokes it with that task,
+// waits for NotifyComplete (25 seconds at most, as the phone), records the run on the task, prints the
+// toasts shown and the primary tile, and saves the settings.
 // --tap NAME among the page URIs is the user's tap on the shown page's element of that name.
 //   PhoneHost [PAGE-URI | --tap NAME]... | --agent
 using System.IO.IsolatedStorage;
@@ -27,8 +28,14 @@ if (args.Length > 0 && args[0] == "--agent")
 {
     var agentInfo = manifest.Descendants("BackgroundServiceAgent").First();
     var agentType = Assembly.Load((string)agentInfo.Attribute("Source")).GetType((string)agentInfo.Attribute("Type"));
+    var task = Microsoft.Phone.Scheduler.ScheduledActionService.Find("MainTile") as Microsoft.Phone.Scheduler.PeriodicTask;
+    if (task == null)
+    {
+        Console.WriteLine("no \"MainTile\" task is scheduled: the agent does not run");
+        return 0;
+    }
     var agent = (Microsoft.Phone.Scheduler.ScheduledTaskAgent)Activator.CreateInstance(agentType);
-    var completed = agent.Run(new Microsoft.Phone.Scheduler.PeriodicTask("MainTile") { Description = "MainTile" }, TimeSpan.FromSeconds(25));
+    var completed = agent.Run(task, TimeSpan.FromSeconds(25));
     WaitUntilQuiet();
     Console.WriteLine("agent " + (completed ? "completed" : "did not complete"));
     dispatcher.Invoke(() =>

@@ -1,9 +1,14 @@
 // Stand-in for the phone's background scheduling: ScheduledActionService keeps the app's periodic tasks
-// (Add, Find, Remove, LaunchForTest); ScheduledTaskAgent is the base of the background agent, whose run
-// ends with NotifyComplete (the host waits for it).
+// (Add, Find, Remove, LaunchForTest) in the app's isolated storage, as the phone keeps them when the app
+// closes; ScheduledTaskAgent is the base of the background agent, whose run ends with NotifyComplete (the
+// host waits for it) and is recorded on the scheduled task of its name.
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.IO.IsolatedStorage;
+using System.Linq;
 using System.Threading;
+using Newtonsoft.Json.Linq;
 
 namespace Microsoft.Phone.Scheduler
 {
@@ -33,29 +38,91 @@ namespace Microsoft.Phone.Scheduler
 
     public static class ScheduledActionService
     {
-        private static readonly Dictionary<string, ScheduledAction> Actions = new Dictionary<string, ScheduledAction>();
+        private const string FileName = "__ScheduledActions";
+        private static readonly object Gate = new object();
 
         public static void Add(ScheduledAction action)
         {
-            if (action is ScheduledTask && string.IsNullOrEmpty(((ScheduledTask)action).Description))
+            var task = (ScheduledTask)action;
+            if (string.IsNullOrEmpty(task.Description))
             {
                 throw new ArgumentException("A scheduled task needs a description");
             }
-            lock (Actions) { Actions.Add(action.Name, action); }
+            lock (Gate)
+            {
+                var tasks = Load();
+                tasks.Add(task.Name, task);
+                Store(tasks);
+            }
             action.IsScheduled = true;
         }
 
         public static ScheduledAction Find(string name)
         {
-            ScheduledAction action;
-            lock (Actions) { return Actions.TryGetValue(name, out action) ? action : null; }
+            ScheduledTask task;
+            lock (Gate) { return Load().TryGetValue(name, out task) ? task : null; }
         }
 
         public static void Remove(string name)
         {
-            lock (Actions)
+            lock (Gate)
             {
-                if (!Actions.Remove(name)) throw new InvalidOperationException("No scheduled action " + name);
+                var tasks = Load();
+                if (!tasks.Remove(name)) throw new InvalidOperationException("No scheduled action " + name);
+                Store(tasks);
+            }
+        }
+
+        /// <summary>Records an agent's run on the scheduled task of its name, if one is scheduled.</summary>
+        internal static void RecordRun(ScheduledTask run)
+        {
+            lock (Gate)
+            {
+                var tasks = Load();
+                ScheduledTask task;
+                if (!tasks.TryGetValue(run.Name, out task)) return;
+                task.LastScheduledTime = run.LastScheduledTime;
+                task.LastExitReason = run.LastExitReason;
+                Store(tasks);
+            }
+        }
+
+        private static Dictionary<string, ScheduledTask> Load()
+        {
+            var tasks = new Dictionary<string, ScheduledTask>();
+            var store = IsolatedStorageFile.GetUserStoreForApplication();
+            if (!store.FileExists(FileName))
+            {
+                return tasks;
+            }
+            using (var reader = new StreamReader(store.OpenFile(FileName, FileMode.Open)))
+            {
+                foreach (var stored in JArray.Parse(reader.ReadToEnd()))
+                {
+                    tasks.Add((string)stored["Name"], new PeriodicTask((string)stored["Name"])
+                    {
+                        Description = (string)stored["Description"],
+                        LastScheduledTime = (DateTime)stored["LastScheduledTime"],
+                        LastExitReason = stored["LastExitReason"].ToObject<AgentExitReason>(),
+                        IsScheduled = true
+                    });
+                }
+            }
+            return tasks;
+        }
+
+        private static void Store(Dictionary<string, ScheduledTask> tasks)
+        {
+            var stored = new JArray(tasks.Values.Select(task => new JObject
+            {
+                ["Name"] = task.Name,
+                ["Description"] = task.Description,
+                ["LastScheduledTime"] = task.LastScheduledTime,
+                ["LastExitReason"] = task.LastExitReason.ToString()
+            }));
+            using (var writer = new StreamWriter(IsolatedStorageFile.GetUserStoreForApplication().CreateFile(FileName)))
+            {
+                writer.Write(stored.ToString());
             }
         }
 
@@ -74,14 +141,15 @@ namespace Microsoft.Phone.Scheduler
 
         protected void NotifyComplete() { _completed.Set(); }
 
-        /// <summary>For the host: runs the agent for the task as the phone does and waits until it
-        /// reports completion; false when it did not within the time given.</summary>
+        /// <summary>For the host: runs the agent for the task as the phone does, waits until it reports
+        /// completion and records the run; false when it did not complete within the time given.</summary>
         public bool Run(ScheduledTask task, TimeSpan timeout)
         {
             task.LastScheduledTime = DateTime.Now;
             OnInvoke(task);
             var completed = _completed.Wait(timeout);
             task.LastExitReason = completed ? AgentExitReason.Completed : AgentExitReason.ExecutionTimeExceeded;
+            ScheduledActionService.RecordRun(task);
             return completed;
         }
     }
