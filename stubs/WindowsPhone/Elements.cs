@@ -38,13 +38,11 @@ namespace System.Windows
 
     public class DependencyPropertyChangedEventArgs : EventArgs
     {
-        internal DependencyPropertyChangedEventArgs(DependencyProperty property, object oldValue, object newValue)
+        internal DependencyPropertyChangedEventArgs(object newValue)
         {
-            Property = property; OldValue = oldValue; NewValue = newValue;
+            NewValue = newValue;
         }
 
-        public DependencyProperty Property { get; private set; }
-        public object OldValue { get; private set; }
         public object NewValue { get; private set; }
     }
 
@@ -70,7 +68,7 @@ namespace System.Windows
             _values[dp] = value;
             if (dp.Metadata.PropertyChangedCallback != null)
             {
-                dp.Metadata.PropertyChangedCallback(this, new DependencyPropertyChangedEventArgs(dp, old, value));
+                dp.Metadata.PropertyChangedCallback(this, new DependencyPropertyChangedEventArgs(value));
             }
             if (ValueChanged != null) ValueChanged(dp);
         }
@@ -206,12 +204,6 @@ namespace System.Windows
         {
             if (Loaded != null) Loaded(this, new RoutedEventArgs());
             foreach (var child in LogicalChildren) child.RaiseLoaded();
-        }
-
-        /// <summary>The element's size changes, e.g. a text box grows with its text.</summary>
-        public void RaiseSizeChanged(Size newSize)
-        {
-            if (SizeChanged != null) SizeChanged(this, new SizeChangedEventArgs(newSize));
         }
     }
 }

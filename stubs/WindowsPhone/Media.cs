@@ -46,7 +46,7 @@ namespace System.Windows.Media.Imaging
         public int PixelHeight { get; protected set; }
     }
 
-    /// <summary>An image by address; a set stream is read in (nothing is decoded).</summary>
+    /// <summary>An image by address; a set stream is read through (nothing is decoded).</summary>
     public class BitmapImage : BitmapSource
     {
         public BitmapImage() { }
@@ -55,13 +55,9 @@ namespace System.Windows.Media.Imaging
 
         public Uri UriSource { get; set; }
 
-        internal byte[] Data { get; private set; }
-
         public void SetSource(IO.Stream streamSource)
         {
-            var copy = new IO.MemoryStream();
-            streamSource.CopyTo(copy);
-            Data = copy.ToArray();
+            streamSource.CopyTo(IO.Stream.Null);
         }
     }
 

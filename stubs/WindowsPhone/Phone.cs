@@ -92,9 +92,6 @@ namespace Microsoft.Phone.Controls
         public bool CanGoBack { get { return _backStack.Count > 0; } }
         public Uri CurrentSource { get { return _currentSource; } }
 
-        /// <summary>Set when the back key was pressed with nothing to go back to: the app has closed.</summary>
-        public bool IsClosed { get; private set; }
-
         public bool Navigate(Uri source)
         {
             Request(() => Show(source));
@@ -129,7 +126,6 @@ namespace Microsoft.Phone.Controls
             if (page != null) page.BackKeyPress(e);
             if (e.Cancel || _pending != null) return;
             if (CanGoBack) GoBack();
-            else IsClosed = true;
         }
 
         private void Request(Action navigation)
@@ -204,9 +200,8 @@ namespace Microsoft.Phone.Controls
             get { return _selectedIndex; }
             set
             {
-                var old = SelectedItem;
                 _selectedIndex = value;
-                if (SelectionChanged != null) SelectionChanged(this, new SelectionChangedEventArgs(new[] { old }, new[] { SelectedItem }));
+                if (SelectionChanged != null) SelectionChanged(this, new SelectionChangedEventArgs());
             }
         }
     }
@@ -257,9 +252,8 @@ namespace Microsoft.Phone.Controls
             set
             {
                 if (Equals(_selectedItem, value)) return;
-                var old = _selectedItem;
                 _selectedItem = value;
-                if (SelectionChanged != null) SelectionChanged(this, new SelectionChangedEventArgs(new[] { old }, new[] { value }));
+                if (SelectionChanged != null) SelectionChanged(this, new SelectionChangedEventArgs());
             }
         }
 
@@ -310,12 +304,6 @@ namespace Microsoft.Phone.Controls
     public class MenuItem : ContentControl
     {
         public event RoutedEventHandler Click;
-
-        /// <summary>The user taps the menu item.</summary>
-        public void RaiseClick()
-        {
-            if (Click != null) Click(this, new RoutedEventArgs());
-        }
     }
 }
 
@@ -375,8 +363,6 @@ namespace Microsoft.Phone.Shell
     public class ProgressIndicator
     {
         public bool IsVisible { get; set; }
-        public bool IsIndeterminate { get; set; }
-        public string Text { get; set; }
     }
 
     public static class SystemTray

@@ -48,7 +48,7 @@ namespace MSPToolkit.Controls
 
 namespace MyToolkit.Multimedia
 {
-    public enum YouTubeQuality { Quality480P, Quality720P, Quality1080P }
+    public enum YouTubeQuality { Quality480P }
 
     public static class YouTube
     {
