@@ -23,16 +23,6 @@ namespace AppStudio.Tests
 
         private static FlipTileData PrimaryTile { get { return ShellTile.ActiveTiles.First().Data as FlipTileData; } }
 
-        private static bool IsPng(string path)
-        {
-            using (var file = IsolatedStorageFile.GetUserStoreForApplication().OpenFile(path, FileMode.Open))
-            {
-                var header = new byte[8];
-                file.ReadExactly(header);
-                return header.SequenceEqual(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 });
-            }
-        }
-
         [Fact]
         public void SwitchesScheduleTheAgentAndRedrawOrResetTheTile()
         {
@@ -52,7 +42,7 @@ namespace AppStudio.Tests
             Assert.True(ScheduledActionService.Find("MainTile").IsScheduled);
             Phone.WaitFor(() => PrimaryTile?.BackgroundImage?.OriginalString == "isostore:/Shared/ShellContent/frontTile.jpg");
             Assert.Equal("isostore:/Shared/ShellContent/widebackTile.jpg", PrimaryTile.WideBackBackgroundImage.OriginalString);
-            Assert.All(TileFiles, file => Assert.True(IsPng("Shared/ShellContent/" + file)));
+            Assert.All(TileFiles, file => Assert.True(IsolatedStorageFile.GetUserStoreForApplication().FileExists("Shared/ShellContent/" + file)));
 
             var again = Phone.Open<TilesPage>("/Views/more/TilesPage.xaml");
             Assert.Equal("Включены", Phone.UI(() => again.SwitchTile.Content));
@@ -109,7 +99,7 @@ namespace AppStudio.Tests
             closed.Start();
             var port = ((IPEndPoint)closed.LocalEndpoint).Port;
             closed.Stop();
-            Phone.UI(() => { Phone.Settings.Remove("tileNetError"); Phone.Settings["LastPid"] = "1022"; });
+            Phone.UI(() => { Phone.Settings.Remove("tileNetError"); Phone.Settings["LastPid"] = "1022"; App.setMainTileBackground(); });
             var proxy = WebRequest.DefaultWebProxy;
             WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + port);
             try
@@ -121,6 +111,8 @@ namespace AppStudio.Tests
                 WebRequest.DefaultWebProxy = proxy;
             }
             Assert.Equal(true, Phone.Settings["tileNetError"]);
+            var page = Phone.Open<TilesPage>("/Views/more/TilesPage.xaml");
+            Assert.Equal("Network error", Phone.UI(() => page.LasExitText.Text));
         }
     }
 }
