@@ -98,8 +98,10 @@ namespace Microsoft.Phone.Controls
             return true;
         }
 
+        /// <summary>As on the phone, going back with nothing to go back to throws.</summary>
         public void GoBack()
         {
+            if (!CanGoBack) throw new InvalidOperationException("Cannot go back when CanGoBack is false.");
             Request(() =>
             {
                 if (_backStack.Count == 0) return;
