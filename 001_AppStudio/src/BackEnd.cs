@@ -148,8 +148,21 @@ namespace AppStudio
                                                     {
                                                         var ms = new MemoryStream(Encoding.UTF8.GetBytes(e.Result));
                                                         var ser = new DataContractJsonSerializer(typeof (CommentResponse));
-                                                        var response = (CommentResponse) ser.ReadObject(ms);
-                                                        saveLogin(response.auth_code);
+                                                        CommentResponse response;
+                                                        try
+                                                        {
+                                                            response = (CommentResponse) ser.ReadObject(ms);
+                                                        }
+                                                        catch (Exception)
+                                                        {
+                                                            // A reply that is not the expected JSON is a failed sign-in.
+                                                            response = new CommentResponse("Failed processing the server's response");
+                                                        }
+                                                        // Only a successful reply replaces the saved sign-in.
+                                                        if (response.code == 0)
+                                                        {
+                                                            saveLogin(response.auth_code);
+                                                        }
                                                         Deployment.Current.Dispatcher.BeginInvoke(
                                                             () =>
                                                                 {

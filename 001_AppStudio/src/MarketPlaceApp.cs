@@ -78,7 +78,10 @@ namespace AppStudio
                     {
                         try
                         {
-                            content = new StreamReader(Ce.Result, Encoding.UTF8).ReadToEnd();
+                            using (var reader = new StreamReader(Ce.Result, Encoding.UTF8))
+                            {
+                                content = reader.ReadToEnd();
+                            }
                             // Substring throws when "<head>" is absent, and the catch below then
                             // falls back to the page heading.
                             var meta = content.Substring(content.IndexOf("<head>"));

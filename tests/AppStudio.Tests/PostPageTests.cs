@@ -73,6 +73,20 @@ namespace AppStudio.Tests
 
             Phone.UI(() => Phone.Frame.PressBack());
             Phone.WaitFor(() => Phone.Frame.Content as AboutPage);
+
+            // A comment that is gone, or a post that is gone, opens the page without failing.
+            var errors = Deployment.Current.Dispatcher.Errors.Count;
+            var gone = OpenPost("1024", "99999");
+            Assert.Equal(1, Phone.UI(() => gone.Container.SelectedIndex));
+            Phone.Open<Section1Detail>("/Views/Section1Detail.xaml?PostID=99999");
+            Phone.Settle();
+            Assert.Equal(errors, Deployment.Current.Dispatcher.Errors.Count);
+
+            // Opened from a notification, with nothing to go back to: back goes to the main page.
+            Phone.Start();
+            OpenPost("1024", "5008");
+            Phone.UI(() => Phone.Frame.PressBack());
+            Phone.WaitFor(() => Phone.Frame.Content as MainPage);
         }
 
         [Fact]
@@ -91,6 +105,14 @@ namespace AppStudio.Tests
             Phone.UI(() => Phone.Frame.PressBack());
             Phone.WaitFor(() => Phone.Frame.Content as MainPage);
             Phone.UI(() => Phone.Settings.Remove("SetTile"));
+
+            // A toast for a post that the cached feed lacks opens an empty page, and back goes to the main page.
+            var errors = Deployment.Current.Dispatcher.Errors.Count;
+            Phone.Open<Section1Detail>("/Views/Section1Detail.xaml?ItemId=99999");
+            Phone.Settle();
+            Assert.Equal(errors, Deployment.Current.Dispatcher.Errors.Count);
+            Phone.UI(() => Phone.Frame.PressBack());
+            Phone.WaitFor(() => Phone.Frame.Content as MainPage);
         }
 
         [Fact]
@@ -191,6 +213,13 @@ namespace AppStudio.Tests
             Phone.WaitFor(() => Phone.Frame.Content as AboutPage);
             Assert.StartsWith("42::", (string)Phone.Settings["userAuth"]);
             Assert.True(App.getCommentHelper().ownsComment("42"));
+
+            // A wrong password keeps the sign-in made before.
+            var signedIn = Phone.Settings["userAuth"];
+            var again = Phone.Open<AuthSetup>("/Views/AuthSetup.xaml");
+            Phone.UI(() => { again.txtUser.Text = "reader"; again.txtPassword.Password = "wrong"; again.LoginButton.RaiseClick(); });
+            Phone.WaitFor(() => again.prBar.Visibility == Visibility.Collapsed);
+            Assert.Equal(signedIn, Phone.Settings["userAuth"]);
         }
 
         [Fact]
@@ -205,6 +234,23 @@ namespace AppStudio.Tests
             Phone.UI(() => ((StackPanel)links.AppsList.Realize(Section1Detail.AppsList[1])).RaiseTap());
 
             Assert.True(Phone.Shown("MarketplaceDetailTask 3c9e2b71-55aa-4e0f-9d2c-7b8a6f5e4d3c"));
+
+            // Links in capitals, or with a ">" after the id, are read; a link with no quote after it is no link.
+            AppCache.AddItems("maincache", new[]
+            {
+                new RssSchema { Id = "9001", PId = "9001", Title = "Ссылки", Content = "<a href=\"http://WWW.WindowsPhone.com/s?appid=11111111-2222-3333-4444-555555555555\">1</a>"
+                                                                                    + "<a href=\"http://www.windowsphone.com/s?appid=66666666-7777-8888-9999-000000000000&gt;\">2</a>" },
+                new RssSchema { Id = "9002", PId = "9002", Title = "Текст", Content = "Ищите в магазине: windowsphone.com/s?appid=abc" }
+            });
+            Phone.Open<Section1Detail>("/Views/Section1Detail.xaml?ItemId=9001");
+            Phone.WaitFor(() => Section1Detail.AppsList != null && Section1Detail.AppsList.Count == 2);
+            Assert.Equal(new[] { "11111111-2222-3333-4444-555555555555", "66666666-7777-8888-9999-000000000000" }, Section1Detail.AppsList.Select(a => a.appID));
+            var errors = Deployment.Current.Dispatcher.Errors.Count;
+            var text = Phone.Open<Section1Detail>("/Views/Section1Detail.xaml?ItemId=9002");
+            Phone.WaitFor(() => text.CommentList.ItemsSource != null);
+            Phone.Settle();
+            Assert.Null(Section1Detail.AppsList);
+            Assert.Equal(errors, Deployment.Current.Dispatcher.Errors.Count);
         }
 
         [Fact]

@@ -56,6 +56,15 @@ namespace AppStudio.Tests
             Assert.NotNull(ScheduledActionService.Find("MainTile"));
             Phone.UI(() => again.SwitchPush.RaiseClick());
             Assert.Null(ScheduledActionService.Find("MainTile"));
+
+            // Turned on while the feed is empty (a main page left on a post that is gone): scheduled, nothing drawn yet.
+            DataSource1DataSource._url = "http://news.example/client/get_all.php?postid=99999";
+            var empty = Phone.Open<MainPage>("/Views/MainPage.xaml");
+            Phone.WaitFor(() => empty.MainPostsList.ItemsSource != null && empty.MainPostsList.ItemsSource.Count == 0);
+            var early = Phone.Open<TilesPage>("/Views/more/TilesPage.xaml");
+            Phone.UI(() => early.SwitchTile.RaiseClick());
+            Assert.True(ScheduledActionService.Find("MainTile").IsScheduled);
+            Phone.UI(() => early.SwitchTile.RaiseClick());
         }
 
         [Fact]

@@ -65,7 +65,9 @@ namespace AppStudio
             {
                 MessageBox.Show("Нет подключения к интернету");
             }
-            // Paging starts only once the list has loaded and the handler is attached here.
+            // Paging starts only once the list has loaded and the handler is attached here, once
+            // however often the page loads.
+            CList.ItemRealized -= CList_ItemRealized;
             CList.ItemRealized += CList_ItemRealized;
         }
 
@@ -143,14 +145,15 @@ namespace AppStudio
         
         
         /// <summary>
-        /// After a deep link, Back goes to MainPage and the flag resets, so this happens once. The
-        /// event is not cancelled.
+        /// After a deep link, Back goes to MainPage, in place of the key's own back navigation, and
+        /// the flag resets, so this happens once.
         /// </summary>
         protected override void OnBackKeyPress(CancelEventArgs e)
         {
             if (_isDeepLink)
             {
                 _isDeepLink = false;
+                e.Cancel = true;
                 NavigationServices.NavigateToPage("MainPage", "");
             }
         }

@@ -131,8 +131,9 @@ namespace AppStudio
             {
                 MessageBox.Show("Нет подключения к интернету");
             }
-            // ItemRealized is subscribed after the page has loaded. It drives the load-more on
-            // scroll.
+            // ItemRealized is subscribed after the page has loaded, once however often it loads. It
+            // drives the load-more on scroll.
+            MainPostsList.ItemRealized -= lls_ItemRealized;
             MainPostsList.ItemRealized += lls_ItemRealized;
         }
 

@@ -185,6 +185,12 @@ namespace AppStudio
             PostModels.SetCommViewType(ViewTypes.List);
 
             DataContext = PostModels;
+            // A toast's post that is not in the cached feed leaves nothing to load or show.
+            if (!isCommLoad && PostModels.PostModel.SelectedItem == null)
+            {
+                base.OnNavigatedTo(e);
+                return;
+            }
             // A deep link from a comment notification carries the post id directly; otherwise the
             // id comes from the already selected item.
             if (isCommLoad)
@@ -199,9 +205,15 @@ namespace AppStudio
                 else
                     await PostModels.LoadData(NetworkInterface.GetIsNetworkAvailable());
             }
-            // After a comment deep link only the single requested post is loaded, so it is item 0.
+            // After a comment deep link only the single requested post is loaded, so it is item 0;
+            // without it (no network, or no such post) there is nothing to show.
             if (isCommLoad)
             {
+                if (PostModels.PostModel.Items == null || PostModels.PostModel.Items.Count == 0)
+                {
+                    base.OnNavigatedTo(e);
+                    return;
+                }
                 PostModels.PostModel.SelectedItem = PostModels.PostModel.Items[0];
             }
             int num = 0;
@@ -218,10 +230,9 @@ namespace AppStudio
                     num++;
                 }
             }
-            // num stays 0 both when the wanted comment is first and when it is not found, so only
-            // a later position triggers the scroll; the scroll is queued on the dispatcher so the
-            // list has its items bound first.
-            if (num != 0)
+            // Only a match after the first comment triggers the scroll (num is the count when none
+            // matches); the scroll is queued on the dispatcher so the list has its items bound first.
+            if (num != 0 && num < PostModels.CommModel.Comments.Count)
             {
                 Dispatcher.BeginInvoke(() =>
                 {
@@ -304,11 +315,13 @@ namespace AppStudio
                     e.Cancel = true;
                 }
                 // Deep-linked pages do not go back into the app stack normally: a comment link
-                // returns to the previous page, any other deep link goes to the main page.
+                // returns to the previous page, if any, any other deep link goes to the main page;
+                // the page navigates itself, so the key's own back navigation is cancelled.
                 if (_isDeepLink)
                 {
                     _isDeepLink = false;
-                    if (_isFromComments)
+                    e.Cancel = true;
+                    if (_isFromComments && NavigationService.CanGoBack)
                     {
                         _isFromComments = false;
                         NavigationService.GoBack();
@@ -668,11 +681,10 @@ namespace AppStudio
         {
             string appurl = null;
             // Each pass cuts one "windowsphone.com/" link out of the remaining text and continues
-            // from the closing quote onward; if no quote follows a link, appurl is not advanced
-            // and the loop condition stays true on the same text.
+            // from the closing quote onward; a link that no quote follows ends the search.
             for (string cont = content; cont.ToLower().Contains("windowsphone.com/"); cont = appurl)
             {
-                int linkIndFirst = cont.IndexOf("windowsphone.com/");
+                int linkIndFirst = cont.IndexOf("windowsphone.com/", StringComparison.OrdinalIgnoreCase);
                 // The end of a link is the first double quote after its start, so links are
                 // expected inside quoted HTML attributes.
                 int linkInd = cont.IndexOf("\"", linkIndFirst);
@@ -688,6 +700,8 @@ namespace AppStudio
                     MarketPlaceApp market = new MarketPlaceApp(appid);
                     AppsList.Add(market);
                 }
+                else
+                    break;
             }
         }
 
@@ -703,8 +717,8 @@ namespace AppStudio
             if (url.Contains("id="))
             {
                 // The id runs from the last "id=" to the end of the lowered, decoded link, then is
-                // cut at the first "&", else "#", else at a quote; only one terminator is applied,
-                // by that priority.
+                // cut at the first "&", else "#", else ">"; only one terminator is applied, by that
+                // priority.
                 string appid = url.Substring(url.LastIndexOf("id=") + 3, url.Length - (url.LastIndexOf("id=") + 3));
                 if (appid.Contains("&"))
                 {
@@ -716,7 +730,7 @@ namespace AppStudio
                 }
                 else if (appid.Contains(">"))
                 {
-                    appid = appid.Substring(0, appid.IndexOf("\""));
+                    appid = appid.Substring(0, appid.IndexOf(">"));
                 }
                 if (appid.Length > 0)
                 {
@@ -736,7 +750,7 @@ namespace AppStudio
                 }
                 else if (appid.Contains(">"))
                 {
-                    appid = appid.Substring(0, appid.IndexOf("\""));
+                    appid = appid.Substring(0, appid.IndexOf(">"));
                 }
                 if (appid.Length > 0)
                 {

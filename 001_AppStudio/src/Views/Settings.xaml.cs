@@ -25,13 +25,14 @@ namespace AppStudio
 
         
         /// <summary>
-        /// After a deep link, Back goes to MainPage once. The event is not cancelled.
+        /// After a deep link, Back goes to MainPage once, in place of the key's own back navigation.
         /// </summary>
         protected override void OnBackKeyPress(CancelEventArgs e)
         {
             if (_isDeepLink)
             {
                 _isDeepLink = false;
+                e.Cancel = true;
                 NavigationServices.NavigateToPage("MainPage", "");
             }
         }

@@ -34,7 +34,9 @@ namespace AppStudio
 
         protected override void OnBackKeyPress(System.ComponentModel.CancelEventArgs e)
         {
+            // The page goes back itself, so the key's own back navigation is cancelled.
             NavigationService.GoBack();
+            e.Cancel = true;
             base.OnBackKeyPress(e);
         }
 

@@ -148,9 +148,11 @@ namespace AppStudio
                 else
                 {
                     App.setMainTileBackground();
-                    // First() needs Section1 items to be loaded, and it throws if the list is
-                    // empty.
-                    App.clearTileCount("News", MainPage.MainViewModels.Section1Model.Items, MainPage.MainViewModels.Section1Model.Items.First().ImageUrl, true);
+                    // The tile is redrawn only once Section1 has posts, since it reads First().
+                    if (MainPage.MainViewModels != null && MainPage.MainViewModels.Section1Model.Items != null && MainPage.MainViewModels.Section1Model.Items.Count > 0)
+                    {
+                        App.clearTileCount("News", MainPage.MainViewModels.Section1Model.Items, MainPage.MainViewModels.Section1Model.Items.First().ImageUrl, true);
+                    }
                 }
             } else if (tagname.Equals("SetPush"))
             {
