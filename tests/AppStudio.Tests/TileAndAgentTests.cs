@@ -98,6 +98,16 @@ namespace AppStudio.Tests
             Assert.Equal("1025", Phone.Settings["LastPid"]);
             Assert.Equal("isostore:/Shared/ShellContent/frontTile.jpg", PrimaryTile.BackgroundImage.OriginalString);
             Assert.Equal(20, AppCache.GetItems<RssSchema>("maincache").Count());
+
+            // A new post whose headline was the last toast gets none; with toasts off none at all. Each run completes.
+            Phone.UI(() => { Phone.Settings["LastPid"] = "1022"; Phone.Settings["LastPush"] = "Видео недели №23"; Phone.Settings.Remove("SetTile"); });
+            shown = Recorded.Log.Count;
+            Assert.True(RunAgent());
+            Assert.Equal(2, Recorded.Log.Skip(shown).Count(line => line.StartsWith("ShellToast")));
+            Phone.UI(() => { Phone.Settings["LastPid"] = "1022"; Phone.Settings["SetTile"] = true; Phone.Settings.Remove("SetPush"); });
+            shown = Recorded.Log.Count;
+            Assert.True(RunAgent());
+            Assert.DoesNotContain(Recorded.Log.Skip(shown), line => line.StartsWith("ShellToast"));
             Phone.UI(() => { Phone.Settings.Remove("SetTile"); Phone.Settings.Remove("SetPush"); });
         }
 

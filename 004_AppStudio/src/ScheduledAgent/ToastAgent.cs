@@ -109,7 +109,7 @@ public class ScheduledAgent : Microsoft.Phone.Scheduler.ScheduledTaskAgent
 						}
 						// Items before the first already-seen PId count as new; once one matches
 						// LastPid, later items are never new, even if unseen.
-						if (!item.Contains(rssc.PId) && flag2 == false)
+						if (!item.Equals(rssc.PId) && flag2 == false)
 						{
 							// One slot per new article, released after its toast is shown or
 							// skipped.
@@ -173,6 +173,7 @@ public class ScheduledAgent : Microsoft.Phone.Scheduler.ScheduledTaskAgent
 											{
 
 											}
+											result.Dispose();
 										}
 										TileRenderer.updateTileWithStream(shellTile, strs, bitmapImage, _averageColor, num, readTransparentPixels, null);
 										if (NotHelper.deduct())
@@ -257,12 +258,7 @@ public class ScheduledAgent : Microsoft.Phone.Scheduler.ScheduledTaskAgent
 		{
 			if (headline.Equals((string)settings["LastPush"]))
 			{
-				// A repeated headline releases its slot here; the caller deducts it again, so it
-				// is released twice.
-				if (NotHelper.deduct())
-				{
-					this.NotifyComplete();
-				}
+				// A repeated headline shows no toast; the caller releases its slot.
 				return;
 			}
 			else
