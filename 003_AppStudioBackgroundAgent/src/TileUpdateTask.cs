@@ -20,8 +20,15 @@ namespace AppStudio.BackgroundAgent
             // called.
             var deferral = taskInstance.GetDeferral();
         
-            var EquipoViewModel = new EquipoDataSource();
-            await UpdateTiles(EquipoViewModel);
+            try
+            {
+                var EquipoViewModel = new EquipoDataSource();
+                await UpdateTiles(EquipoViewModel);
+            }
+            catch (Exception)
+            {
+                // A failed refresh leaves the tile as it was; the deferral is completed all the same.
+            }
         
             deferral.Complete();
         }
@@ -107,9 +114,9 @@ namespace AppStudio.BackgroundAgent
                 if (Uri.TryCreate(url, UriKind.Absolute, out uri))
                 {
                     string localPath = uri.LocalPath;
-                    // This rejects a path that is only "/", which gives IndexOf 0 against a limit
-                    // of 0. A path such as "/img/a.jpg" passes.
-                    if (localPath.IndexOf('/') < (localPath.Length - 1))
+                    // This rejects a path that ends in "/", whose last segment is empty. A path
+                    // such as "/img/a.jpg" passes.
+                    if (localPath.LastIndexOf('/') < (localPath.Length - 1))
                     {
                         // Get last segment of url as the file name
                         string fileName = localPath.Substring(localPath.LastIndexOf('/') + 1);
