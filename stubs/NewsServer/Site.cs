@@ -1,4 +1,4 @@
-// The news site's answers, by path (see DESIGN.md): posts, threaded comments, the latest comments, sign-in,
+// The news site's answers, by path: posts, threaded comments, the latest comments, sign-in,
 // posting a comment, the store's app pages and images. Data from data.json, kept in memory.
 using System.Net;
 using System.Security.Cryptography;

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace AppStudio.Tests
 {
-    /// <summary>The latest comments, the settings menu and the account page (J11, J15, J10).</summary>
+    /// <summary>The latest comments, the settings menu and the account page.</summary>
     public class CommentsAndSettingsTests
     {
         /// <summary>Shows the row as the list does and returns its content.</summary>

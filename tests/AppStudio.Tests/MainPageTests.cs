@@ -6,7 +6,7 @@ using Xunit;
 
 namespace AppStudio.Tests
 {
-    /// <summary>The news feed, through the App, the frame and MainPage against the site (J1, J2, J3, J18, J19).</summary>
+    /// <summary>The news feed, through the App, the frame and MainPage against the site.</summary>
     public class MainPageTests
     {
         /// <summary>Opens the feed as a fresh start does: a deep link to one post leaves its address behind.</summary>

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace AppStudio.Tests
 {
-    /// <summary>The post page, its comments, signing in, store links and pictures (J4 to J9, J12 to J14).</summary>
+    /// <summary>The post page, its comments, signing in, store links and pictures.</summary>
     public class PostPageTests
     {
         private static Section1Detail OpenPost(string pid, string comId = null)

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace AppStudio.Tests
 {
-    /// <summary>The live tile and toasts settings, and the background agent (J16, J17).</summary>
+    /// <summary>The live tile and toasts settings, and the background agent.</summary>
     public class TileAndAgentTests
     {
         private static readonly string[] TileFiles = { "frontTile.jpg", "rearTile.jpg", "wideTile.jpg", "widebackTile.jpg" };
