@@ -90,41 +90,40 @@ public class ScheduledAgent : Microsoft.Phone.Scheduler.ScheduledTaskAgent
 					BaseRssReader rss = (html != null) ? new RssReader() : null;
 					ObservableCollection<RssSchema> items = rss.LoadFeed(html);
 					var allItems = new ObservableCollection<RssSchema>();
-					int num = 0;
+					int newCount = 0;
 					bool newItems = false;
 					string tileimage = null;
 					List<string> strs = new List<string> { };
-					bool flag2 = false;
+					bool lastPidSeen = false;
 					foreach (RssSchema rssc in items)
 					{
-						var tmp = new RssSchema();
+						var newItem = new RssSchema();
 						if (strs.Count == 0)
 						{
-							var pid = rssc.PId;
 							tileimage = rssc.ImageUrl;
 						}
 						if (strs.Count < 5)
 						{
-							strs.Add((rssc.Title).Trim());
+							strs.Add(rssc.Title.Trim());
 						}
 						// Items before the first already-seen PId count as new; once one matches
 						// LastPid, later items are never new, even if unseen.
-						if (!item.Equals(rssc.PId) && flag2 == false)
+						if (!item.Equals(rssc.PId) && lastPidSeen == false)
 						{
 							// One slot per new article, released after its toast is shown or
 							// skipped.
 							NotHelper.add();
-							tmp.PId = rssc.PId;
-							tmp.ImageUrl = rssc.ImageUrl;
-							tmp.Title = rssc.Title;
-							tmp.Id = rssc.Id;
-							allItems.Add(tmp);
-							num++;
+							newItem.PId = rssc.PId;
+							newItem.ImageUrl = rssc.ImageUrl;
+							newItem.Title = rssc.Title;
+							newItem.Id = rssc.Id;
+							allItems.Add(newItem);
+							newCount++;
 							newItems = true;
 						}
 						else
 						{
-							flag2 = true;
+							lastPidSeen = true;
 							// Stops early only after both an old item is found and five headlines
 							// are gathered.
 							if (strs.Count >= 5)
@@ -133,7 +132,7 @@ public class ScheduledAgent : Microsoft.Phone.Scheduler.ScheduledTaskAgent
 							}
 						}
 					}
-					if (shellTile != null && num != 0)
+					if (shellTile != null && newCount != 0)
 					{
 						if (settings.Contains("SetTile"))
 						{
@@ -148,7 +147,7 @@ public class ScheduledAgent : Microsoft.Phone.Scheduler.ScheduledTaskAgent
 							try
 							{
 								WebClient imgClient = new WebClient();
-								Color? _averageColor = null;
+								Color? averageColor = null;
 								bool readTransparentPixels = true;
 								Stream result = null;
 								BitmapImage bitmapImage = null;
@@ -175,7 +174,7 @@ public class ScheduledAgent : Microsoft.Phone.Scheduler.ScheduledTaskAgent
 											}
 											result.Dispose();
 										}
-										TileRenderer.updateTileWithStream(shellTile, strs, bitmapImage, _averageColor, num, readTransparentPixels, null);
+										TileRenderer.updateTileWithStream(shellTile, strs, bitmapImage, averageColor, newCount, readTransparentPixels, null);
 										if (NotHelper.deduct())
 										{
 											this.NotifyComplete();
@@ -289,7 +288,7 @@ public class ScheduledAgent : Microsoft.Phone.Scheduler.ScheduledTaskAgent
 			ScheduledActionService.LaunchForTest("MainTile", TimeSpan.FromSeconds(40));
 		}
 		if (task.Name.Equals("MainTile"))
-		{;
+		{
 			if (settings.Contains("tileNetError")) { settings.Remove("tileNetError"); }
 			MainTile();
 		}
