@@ -60,7 +60,7 @@ namespace AppStudio
             CommentList = (LongListSelector)this.FindName("CommList");
             MoreHeader.Text = "дополнительно";
 
-            #region videoPopuo
+            #region videoPopup
             // The popup spans the screen width less 4 pixels on each side and is centred
             // vertically for its 280 pixel height.
             gridPopup.Width = Application.Current.Host.Content.ActualWidth - 8;
@@ -115,7 +115,7 @@ namespace AppStudio
 
             bool isCommLoad = false;
             string newsID = null;
-            bool isNum = false;
+            bool scrollToComment = false;
             string comID = null;
             if (e.NavigationMode == NavigationMode.New)
             {
@@ -168,7 +168,7 @@ namespace AppStudio
                         if (!string.IsNullOrEmpty(CommID))
                         {
                             comID = CommID;
-                            isNum = true;
+                            scrollToComment = true;
                             // With a comment id the page opens on the comments item (index 1) and
                             // shows the bar used there.
                             this.Container.DefaultItem = this.Container.Items[1];
@@ -216,27 +216,28 @@ namespace AppStudio
                 }
                 PostModels.PostModel.SelectedItem = PostModels.PostModel.Items[0];
             }
-            int num = 0;
-            if (isNum)
+            int commentIndex = 0;
+            if (scrollToComment)
             {
-                // num ends as the index of the matching comment, or as the comment count when none
-                // matches.
+                // commentIndex ends as the index of the matching comment, or as the comment count
+                // when none matches.
                 foreach (ComSchema com in PostModels.CommModel.Comments)
                 {
                     if (com.CId == comID)
                     {
                         break;
                     }
-                    num++;
+                    commentIndex++;
                 }
             }
-            // Only a match after the first comment triggers the scroll (num is the count when none
-            // matches); the scroll is queued on the dispatcher so the list has its items bound first.
-            if (num != 0 && num < PostModels.CommModel.Comments.Count)
+            // Only a match after the first comment triggers the scroll (commentIndex is the count
+            // when none matches); the scroll is queued on the dispatcher so the list has its items
+            // bound first.
+            if (commentIndex != 0 && commentIndex < PostModels.CommModel.Comments.Count)
             {
                 Dispatcher.BeginInvoke(() =>
                 {
-                    CommentList.ScrollTo(CommentList.ItemsSource[num]);
+                    CommentList.ScrollTo(CommentList.ItemsSource[commentIndex]);
                 });
             }
 
@@ -615,19 +616,19 @@ namespace AppStudio
         private async void PlayVideo(object sender, RoutedEventArgs e)
         {
             vidPopup.IsOpen = false;
-            string x = ((Button)sender).Tag.ToString();
-            if (x.Equals("ystand"))
+            string player = ((Button)sender).Tag.ToString();
+            if (player.Equals("ystand"))
             {
                 try
                 {
                     await YouTube.PlayWithPageDeactivationAsync(youtubeid, true, YouTubeQuality.Quality480P);
                 }
-                catch (Exception YouTubeException)
+                catch (Exception exc)
                 {
-                    MessageBox.Show(YouTubeException.Message);
+                    MessageBox.Show(exc.Message);
                 }
             }
-            else if (x.Equals("ybrowser"))
+            else if (player.Equals("ybrowser"))
             {
                 ShowWebsite();
             }
@@ -662,13 +663,13 @@ namespace AppStudio
             }
         }
 
-        private async void OnButtonClick(object o, RoutedEventArgs e)
+        private async void OnButtonClick(object sender, RoutedEventArgs e)
         {
-            MyToolkit.Controls.YouTubeButton studio_youtube = (MyToolkit.Controls.YouTubeButton)o;
+            MyToolkit.Controls.YouTubeButton youTubeButton = (MyToolkit.Controls.YouTubeButton)sender;
 
             try
             {
-                await YouTube.PlayWithPageDeactivationAsync(studio_youtube.YouTubeID, true, YouTubeQuality.Quality480P);
+                await YouTube.PlayWithPageDeactivationAsync(youTubeButton.YouTubeID, true, YouTubeQuality.Quality480P);
             }
             catch (Exception exc)
             {
@@ -785,8 +786,7 @@ namespace AppStudio
                 int linkInd = lowcase.IndexOf("\"", linkIndFirst);
                 if (linkInd > 0)
                 {
-                    string rez = content.Substring(linkIndFirst, linkInd - linkIndFirst);
-                    return rez;
+                    return content.Substring(linkIndFirst, linkInd - linkIndFirst);
                 }
             }
             return null;
