@@ -154,11 +154,9 @@ namespace AppStudio
         /// </summary>
         public static void updateTile(ShellTile tileToFind, int count, List<string> headlines, Uri backImage, Uri wideImage)
         {
-            BackgroundWorker workerd = new BackgroundWorker();
-            // Always null, passed through as the colour argument.
-            Color? nullable = default(Color?);
+            BackgroundWorker worker = new BackgroundWorker();
 
-            workerd.DoWork += delegate (object obj, DoWorkEventArgs e)
+            worker.DoWork += delegate (object obj, DoWorkEventArgs e)
             {
                 try
                 {
@@ -197,7 +195,7 @@ namespace AppStudio
                                    result.Close();
                                }
 
-                               updateTileWithStream(tileToFind, headlines, bitmapImage, nullable, count, true, null);
+                               updateTileWithStream(tileToFind, headlines, bitmapImage, null, count, true, null);
 
                            });
 
@@ -213,7 +211,7 @@ namespace AppStudio
             };
 
             //async method
-            workerd.RunWorkerAsync();
+            worker.RunWorkerAsync();
 
 
         }
@@ -268,12 +266,12 @@ namespace AppStudio
                 List<string> list = new List<string>();
                 // Skips the first headline, which already appears on the wide front, so the wide
                 // back lists headlines from the second onward.
-                int num = 0;
+                int position = 0;
 
                 foreach (string item in headlines)
                 {
-                    num++;
-                    if (num == 1)
+                    position++;
+                    if (position == 1)
                         continue;
 
                     list.Add(item);
