@@ -29,7 +29,7 @@ namespace AppStudio
         /// set here.
         /// </summary>
         public static ComListViewModels ClistModels { get; private set; }
-        private Object o = new Object();
+        private Object loadLock = new Object();
         
         
         public CommentsList()
@@ -78,29 +78,27 @@ namespace AppStudio
         /// </summary>
         private void CList_ItemRealized(object sender, ItemRealizationEventArgs e)
         {
-            lock (o)
+            lock (loadLock)
             {
                 // ItemKind filters out headers and footers; only the final entry of ItemsSource
                 // triggers paging.
                 if (!IsLoading && e.ItemKind == LongListSelectorItemKind.Item && (e.Container.Content as ClistSchema).Equals(CList.ItemsSource[CList.ItemsSource.Count - 1]))
                 {
+                    IsLoading = true;
+                    ClistModels.CListModel.ProgressBarVisibility = Visibility.Visible;
+                    // The page number comes from the last loaded comment, e.g. ComPage 3
+                    // requests "4". Last() throws if Comments is empty.
+                    int nextPage = ClistModels.CListModel.Comments.Last().ComPage + 1;
+                    // The static page number is set before LoadMore starts, which happens on
+                    // the line after it.
+                    SourceMoreComListContent.compage = nextPage.ToString();
+                    Task.Factory.StartNew(async () =>
                     {
-                        IsLoading = true;
-                        ClistModels.CListModel.ProgressBarVisibility = Visibility.Visible;
-                        // The page number comes from the last loaded comment, e.g. ComPage 3
-                        // requests "4". Last() throws if Comments is empty.
-                        int nextPage = ClistModels.CListModel.Comments.Last().ComPage + 1;
-                        // The static page number is set before LoadMore starts, which happens on
-                        // the line after it.
-                        SourceMoreComListContent.compage = nextPage.ToString();
-                        Task.Factory.StartNew(async () =>
-                        {
-                            await ClistModels.LoadMore(NetworkInterface.GetIsNetworkAvailable());
-                            // ModelsMore changes bound properties and the collection, so it is
-                            // sent to the UI thread.
-                            this.Dispatcher.BeginInvoke(new Action(ModelsMore));
-                        });
-                    }
+                        await ClistModels.LoadMore(NetworkInterface.GetIsNetworkAvailable());
+                        // ModelsMore changes bound properties and the collection, so it is
+                        // sent to the UI thread.
+                        this.Dispatcher.BeginInvoke(new Action(ModelsMore));
+                    });
                 }
             }
         }
@@ -125,17 +123,17 @@ namespace AppStudio
             // at the end of this method.
             foreach (ClistSchema wi in ClistModels.CListMoreModel.Comments)
             {
-                ClistSchema newСList = new ClistSchema();
-                newСList.PostId = wi.PostId;
-                newСList.PostTitle = wi.PostTitle;
-                newСList.ComId = wi.ComId;
-                newСList.ComAuthor = wi.ComAuthor;
-                newСList.ComContent = wi.ComContent;
-                newСList.ComAvatar = wi.ComAvatar;
-                newСList.ComDate = wi.ComDate;
-                newСList.IType = wi.IType;
-                newСList.ComPage = wi.ComPage;
-                ClistModels.CListModel.Comments.Add(newСList);
+                ClistSchema newCList = new ClistSchema();
+                newCList.PostId = wi.PostId;
+                newCList.PostTitle = wi.PostTitle;
+                newCList.ComId = wi.ComId;
+                newCList.ComAuthor = wi.ComAuthor;
+                newCList.ComContent = wi.ComContent;
+                newCList.ComAvatar = wi.ComAvatar;
+                newCList.ComDate = wi.ComDate;
+                newCList.IType = wi.IType;
+                newCList.ComPage = wi.ComPage;
+                ClistModels.CListModel.Comments.Add(newCList);
             }
             ClistModels.CListModel.ProgressBarVisibility = Visibility.Collapsed;
             IsLoading = false;
@@ -163,7 +161,7 @@ namespace AppStudio
         /// </summary>
         private void GoToPage(object sender, System.Windows.Input.GestureEventArgs e)
         {
-            String tag = ((StackPanel)(sender)).Tag.ToString();
+            String tag = ((StackPanel)sender).Tag.ToString();
             NavigationServices.NavigateToSettingsPage(tag, "");
         }
 
@@ -172,9 +170,9 @@ namespace AppStudio
         /// </summary>
         private void GoToSingle(object sender, System.Windows.Input.GestureEventArgs e)
         {
-            String tag = ((TextBlock)(sender)).Tag.ToString();
-            String list = "PostID=" + tag;
-            NavigationServices.NavigateToPage("Section1Detail", list);
+            String tag = ((TextBlock)sender).Tag.ToString();
+            String query = "PostID=" + tag;
+            NavigationServices.NavigateToPage("Section1Detail", query);
         }
 
         /// <summary>
@@ -183,28 +181,28 @@ namespace AppStudio
         /// </summary>
         private void GoToComment(object sender, RoutedEventArgs e)
         {
-            String key = null;
-            String tb = null;
-            string relcom = sender.ToString();
-            if (relcom.Contains("Controls.Grid"))
+            String postId = null;
+            String comId = null;
+            string clicked = sender.ToString();
+            if (clicked.Contains("Controls.Grid"))
             {
                  // The Grid's Tag gives the post id, and its parent Grid's Tag gives the comment
                  // id.
-                 Grid CCom = (Grid)(sender);
-                 key = ((Grid)(sender)).Tag.ToString();
-                 tb = ((Grid)(((Grid)(sender)).Parent)).Tag.ToString();
+                 Grid grid = (Grid)sender;
+                 postId = grid.Tag.ToString();
+                 comId = ((Grid)grid.Parent).Tag.ToString();
             }
             else
             {
                 // For the menu item, the comment id is read from its ContextMenu's Tag.
-                MenuItem MCom = (MenuItem)(sender);
-                key = ((MenuItem)(sender)).Tag.ToString();
-                tb = ((ContextMenu)(((MenuItem)(sender)).Parent)).Tag.ToString();
+                MenuItem menuItem = (MenuItem)sender;
+                postId = menuItem.Tag.ToString();
+                comId = ((ContextMenu)menuItem.Parent).Tag.ToString();
             }
 
-            // Example: key "12" and tb "345" give "PostID=12&ComID=345".
-            String list = "PostID=" + key + "&ComID=" + tb;
-            NavigationServices.NavigateToPage("Section1Detail", list);
+            // Example: postId "12" and comId "345" give "PostID=12&ComID=345".
+            String query = "PostID=" + postId + "&ComID=" + comId;
+            NavigationServices.NavigateToPage("Section1Detail", query);
         }
         
     }
