@@ -57,12 +57,12 @@ namespace AppStudio
             // The menu and buttons are cleared before adding, so the bar never holds duplicates.
             this.ApplicationBar.MenuItems.Clear();
             this.ApplicationBar.MenuItems.Add(settingsMenu);
-            settingsMenu.Click += new EventHandler(menu1_Click);
+            settingsMenu.Click += new EventHandler(settingsMenu_Click);
             this.ApplicationBar.Buttons.Clear();
             this.ApplicationBar.Buttons.Add(refreshAppButton);
-            refreshAppButton.Click += new EventHandler(button1_Click);
+            refreshAppButton.Click += new EventHandler(refreshAppButton_Click);
             this.ApplicationBar.Buttons.Add(pinToStartButton);
-            pinToStartButton.Click += new EventHandler(button2_Click);
+            pinToStartButton.Click += new EventHandler(pinToStartButton_Click);
         }
 
         public static MainViewModels MainViewModels { get; private set; }
@@ -141,10 +141,10 @@ namespace AppStudio
         /// Set before a page load starts and cleared on every path of the dispatcher callback.
         /// </summary>
         public bool IsLoading = false;
-        private object o = new object();
+        private object loadLock = new object();
         void lls_ItemRealized(object sender, ItemRealizationEventArgs e)
         {
-            lock (o)
+            lock (loadLock)
             {
                 // Fires only when the realized container holds the last item of the bound list.
                 // IsLoading stops a second page request while one is still running.
@@ -215,7 +215,7 @@ namespace AppStudio
         }
 
 
-        private void button1_Click(object sender, EventArgs e)
+        private void refreshAppButton_Click(object sender, EventArgs e)
         {
             // Refresh only starts with a network connection. Otherwise the user gets a message and
             // the list is left as it is.
@@ -227,7 +227,7 @@ namespace AppStudio
             MainViewModels.Section1Model.Refresh();
         }
 
-        private void button2_Click(object sender, EventArgs e)
+        private void pinToStartButton_Click(object sender, EventArgs e)
         {
             MainViewModels.Section1Model.PinToStart();
         }
@@ -237,7 +237,7 @@ namespace AppStudio
             AppStudio.Services.NavigationServices.NavigateToPage("CommentsList", "");
         }
 
-        private void menu1_Click(object sender, EventArgs e)
+        private void settingsMenu_Click(object sender, EventArgs e)
         {
             AppStudio.Services.NavigationServices.NavigateToPage("Settings", "");
         }
