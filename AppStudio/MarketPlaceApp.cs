@@ -71,14 +71,14 @@ namespace AppStudio
                 var wb = new GZipWebClient();
                 wb.Headers["User-Agent"] = "Mozilla/5.0 (compatible; MSIE 10.0; Windows NT 6.2; WOW64; Trident/6.0)";
 
-                wb.OpenReadCompleted += (Csender, Ce) =>
+                wb.OpenReadCompleted += (sender, e) =>
                 {
                     String content = null;
-                    if (Ce.Error == null)
+                    if (e.Error == null)
                     {
                         try
                         {
-                            using (var reader = new StreamReader(Ce.Result, Encoding.UTF8))
+                            using (var reader = new StreamReader(e.Result, Encoding.UTF8))
                             {
                                 content = reader.ReadToEnd();
                             }
@@ -95,11 +95,11 @@ namespace AppStudio
 
                             // Only the first meta element is read. A missing property attribute
                             // throws and goes to the same fallback as a non-title one.
-                            XElement appTitle = xml.Descendants("meta").First();
-                            if (!appTitle.Attribute("property").Value.Contains("title"))
+                            XElement titleMeta = xml.Descendants("meta").First();
+                            if (!titleMeta.Attribute("property").Value.Contains("title"))
                                 throw new NotSupportedException("название не найдено");
 
-                            this.appTitle = appTitle.Attribute("content").Value;
+                            this.appTitle = titleMeta.Attribute("content").Value;
                         }
                         catch (Exception)
                         {
