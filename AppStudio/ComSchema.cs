@@ -58,18 +58,15 @@ namespace AppStudio
             {
                 if (CR < 0)
                 {
-                    SolidColorBrush brush = new SolidColorBrush(Color.FromArgb(255, 185, 29, 71));
-                    return brush;
+                    return new SolidColorBrush(Color.FromArgb(255, 185, 29, 71));
                 }
                     else if (CR > 0)
                 {
-                    SolidColorBrush brush = new SolidColorBrush(Color.FromArgb(255, 0, 163, 0));
-                    return brush;
+                    return new SolidColorBrush(Color.FromArgb(255, 0, 163, 0));
                 }
                 else
                 {
-                    SolidColorBrush brush = new SolidColorBrush(Color.FromArgb(255, 255, 255, 255));
-                    return brush;
+                    return new SolidColorBrush(Color.FromArgb(255, 255, 255, 255));
                 }
             }
         }

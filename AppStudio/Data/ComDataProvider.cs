@@ -31,14 +31,12 @@ namespace AppStudio.Data
             }
             else
             {
-                reader = null;
                 // Shows "no internet connection"; reader stays null, so the LoadFeed call below
                 // throws.
                 MessageBox.Show("Нет подключения к интернету");
             }
             // The meaning of the flag 1 is decided by the reader, not here.
-            var items = reader.LoadFeed(json,1);
-            return items;
+            return reader.LoadFeed(json,1);
 
         }
 

@@ -33,12 +33,10 @@ namespace AppStudio.Data
             }
             else
             {
-                reader = null;
                 // Shows "no internet connection".
                 MessageBox.Show("Нет подключения к интернету");
             }
-            var items = reader.LoadFeed(json);
-            return items;
+            return reader.LoadFeed(json);
 
         }
 

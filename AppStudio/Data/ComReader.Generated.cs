@@ -27,7 +27,6 @@ namespace AppStudio.Data
             }
             ObservableCollection<ComSchema> dataList = new ObservableCollection<ComSchema>();
             ComSchema item;
-            string pid;
             // A response without a "comments" array leaves the list null, and this loop then
             // throws a NullReferenceException.
             foreach (Comments value in toReturnObjects.comments)
@@ -39,11 +38,10 @@ namespace AppStudio.Data
                 item.CContent = System.Net.HttpUtility.HtmlDecode(value.ccontent);
                 item.CAvatar = value.cavatar;
                 item.CDate = value.cdate;
-                pid=value.cparent;
                 // The server marks top-level comments with the parent "0". Storing null instead
                 // lets the rest of the code test for a missing parent without knowing that string.
                 // Any other value, including an empty one, is kept as a parent id.
-                if (pid == "0")
+                if (value.cparent == "0")
                 {
                     item.CParent = null;
                 }
